@@ -10,8 +10,7 @@ namespace AStarSolver {
     /// <typeparam name="V">Type of element</typeparam>
 	internal class PriorityQueue<V> {
 		/// <summary>
-		/// Orders entries by priority. Equal priorities are ordered by the key's hash code, so two
-		/// entries with the same priority and the same hash count as one.
+		/// Orders entries by priority. Equal priorities are ordered by the key's hash code.
 		/// </summary>
 		protected class ByValueType : IComparer<KeyValuePair<V, double>> {
 			public int Compare(KeyValuePair<V, double> x, KeyValuePair<V, double> y) {
@@ -37,10 +36,10 @@ namespace AStarSolver {
         /// Adds an element to the queue
         /// </summary>
         /// <param name="item">Element to be added to the queue</param>
-        /// <returns>True if the element was added, false if an element with the same ordering is already queued</returns>
+        /// <returns>True if the element was added, false if an equal element is already queued</returns>
         private bool _add(KeyValuePair<V, double> item) {
 			int location;
-			// An entry equal under that ordering is dropped without being queued.
+			// An entry equal to one already queued is dropped without being queued.
 			if (findLocation(item, out location))
 				return false; // item already exists in queue
 			list.Insert(location, item);
@@ -53,12 +52,15 @@ namespace AStarSolver {
 
 			bool alreadyPresent = false;
 			if (location >= 0) {
-				alreadyPresent = true;
+				// Equal priority and hash can still be two different states; only an equal one is a copy.
+				// Equal states have equal priority, and index location keeps the order for a new one.
+				alreadyPresent = list[location].Key.Equals(item.Key)
+					|| list.Any(e => e.Value == item.Value && e.Key.Equals(item.Key));
+			} else {
+				// For an entry that is not found, BinarySearch returns the bitwise complement of the
+				// insertion point, and -location-1 recovers it. For example, -3 becomes index 2.
+				location = (-location) - 1;
 			}
-
-			// For an entry that is not found, BinarySearch returns the bitwise complement of the
-			// insertion point, and -location-1 recovers it. For example, -3 becomes index 2.
-			location = (-location) - 1;
 
 			return alreadyPresent;
 		}

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using System.Globalization;
 
 namespace AStarSolver
 {
@@ -162,9 +163,8 @@ namespace AStarSolver
                 inputToken = inputToken.Trim(charsToTrim);
                 if (inputToken == "")
                     continue;
-                double parsed;
-                // A token that does not parse in the current culture is stored as 0.
-                double.TryParse(inputToken, out parsed);
+                // Read with '.' as the decimal point in any culture; a token that does not parse throws.
+                double parsed = double.Parse(inputToken, CultureInfo.InvariantCulture);
                 // A number before the first inner '[' has no row to go into, and Last() then
                 // throws.
                 output.Last().Add(parsed);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using Xunit;
@@ -82,6 +83,17 @@ namespace AStarSolver.Tests
             Assert.Equal(new[] { 1.0, 2.0 }, rows[0]);
             Assert.Equal(new[] { 3.0, 4.0 }, rows[1]);
             Assert.Equal(2, rows.Count);
+            Assert.Throws<FormatException>(() => Program.Parse2DList("[[1,x]]"));
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(1.5, Program.Parse2DList("[[1.5]]")[0][0]);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }
